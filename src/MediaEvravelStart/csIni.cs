@@ -90,10 +90,10 @@ namespace MediaEvravelStart
 
             try
             {
-                iResult = csINI.WritePrivateProfileString(sSection, sKey, sValue, csInfo.DataPath + "\\MediaEvravelInstall.ini");
+                iResult = csINI.WritePrivateProfileString(sSection, sKey, sValue, csInfo.DataPath + "\\MediaEvraVelInstall.ini");
 
                 csProcess csP = new csProcess();
-                csP.executeFileRightChange(csInfo.DataPath + "\\MediaEvravelInstall.ini");
+                csP.executeFileRightChange(csInfo.DataPath + "\\MediaEvraVelInstall.ini");
             }
             catch (Exception exp)
             {
