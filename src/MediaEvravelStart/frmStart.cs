@@ -77,7 +77,9 @@ namespace MediaEvravelStart
 
         private void frmStart_Shown(object sender, EventArgs e)
         {
+            // The work below blocks the window's messages: it is drawn first.
             this.Refresh();
+            Application.DoEvents();
 
             new csServerInfo().Web_User_Detect();
             csNetwork.g_CHK_SiteConnect();
