@@ -4,7 +4,6 @@
  * window-style calls only answer success so that the launcher's code runs.
  * Mono reaches this library through the dllmap lines that the Makefile writes into MONO_CONFIG. */
 #include <stdio.h>
-#include <stdlib.h>
 #include <string.h>
 #include <strings.h>
 #include <ctype.h>

@@ -109,8 +109,9 @@ namespace MediaEvravelStart
                 }
             }
 
-            bool bStart = new csProcess().Run_ShellWait(csInfo.AppPath + "\\MediaEvravel.exe", "", false, ProcessWindowStyle.Normal);
-            csLog.writeLog(0, "Run", csInfo.AppPath + "\\MediaEvravel.exe : " + bStart);
+            string sMain = csInfo.AppPath + "\\MediaEvravel.exe";
+            bool bStart = new csProcess().Run_ShellWait(sMain, "", false, ProcessWindowStyle.Normal);
+            csLog.writeLog(0, "Run", sMain + " : " + bStart);
 
             this.Close();
         }
