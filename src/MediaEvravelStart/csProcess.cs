@@ -168,7 +168,7 @@ namespace MediaEvravelStart
                     {
                         Process pAcl = new Process();
                         pAcl.StartInfo.FileName = "icacls.exe";
-                        pAcl.StartInfo.Arguments = "\"" + strPath + "\" /grant everyone:f";
+                        pAcl.StartInfo.Arguments = "\"" + strPath + "\" /grant everyone:(R,W)";
                         pAcl.StartInfo.UseShellExecute = false;
                         pAcl.StartInfo.CreateNoWindow = true;
                         pAcl.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;

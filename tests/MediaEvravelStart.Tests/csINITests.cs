@@ -28,7 +28,7 @@ namespace MediaEvravelStart.Tests
         }
 
         [Fact]
-        public void SET_INI_IsReadBackByGetINI_AndLeavesTheFileWritableByAll()
+        public void SET_INI_IsReadBackByGetINI_AndLeavesTheFileReadableAndWritableByAllButNoMore()
         {
             csInfo.DataPath = Application.StartupPath;
 
@@ -46,7 +46,7 @@ namespace MediaEvravelStart.Tests
                 iMode = Convert.ToInt32(oStat.StandardOutput.ReadToEnd().Trim(), 8);
                 oStat.WaitForExit();
             }
-            Assert.Equal(0x1B6, iMode & 0x1B6);
+            Assert.Equal(0x1B6, iMode);
         }
 
         [Fact]
