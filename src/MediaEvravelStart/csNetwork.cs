@@ -93,7 +93,7 @@ namespace MediaEvravelStart
             double nDownloadSize =0;
             double iFileSize;
 
-
+            User_Download_ErrStr = "";
             try
             {
                 if (iSelectButton == -1)
@@ -201,8 +201,7 @@ namespace MediaEvravelStart
 			if (HttpRes != null)
 				HttpRes.Close();
 			bDone = true;
-            User_Download_ErrStr = "";
-            return bDone;
+            return User_Download_ErrStr == "";
 		}
 
 		public static double Get_URL_Size(string sURL)

@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -49,6 +52,39 @@ namespace MediaEvravelStart.Tests
             Assert.Equal(aUpdate, File.ReadAllBytes(sTarget));
             Assert.Equal(246, picProgress.Width);
             Assert.Equal(246, picTotalProgress.Width);
+        }
+
+        [Fact]
+        public void Download_ReportsAFailure_WhenTheConnectionDrops()
+        {
+            Assert.False(csNetwork.download(ServeDroppingConnections(2), sTarget, null, null));
+            Assert.NotEqual("", csNetwork.User_Download_ErrStr);
+        }
+
+        /// <summary>
+        /// Answers each of iConnections requests on 127.0.0.1 with a length of 20000 bytes, sends
+        /// half of them and resets the connection. Returns the URL.
+        /// </summary>
+        private static string ServeDroppingConnections(int iConnections)
+        {
+            TcpListener oListener = new TcpListener(IPAddress.Loopback, 0);
+            oListener.Start();
+            new Thread(() =>
+            {
+                for (int i = 0; i < iConnections; i++)
+                {
+                    using (Socket oSocket = oListener.AcceptSocket())
+                    {
+                        oSocket.Receive(new byte[4096]);
+                        oSocket.Send(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 20000\r\n\r\n"));
+                        oSocket.Send(new byte[10000]);
+                        Thread.Sleep(300);
+                        oSocket.LingerState = new LingerOption(true, 0);
+                    }
+                }
+                oListener.Stop();
+            }) { IsBackground = true }.Start();
+            return "http://127.0.0.1:" + ((IPEndPoint)oListener.LocalEndpoint).Port + "/MediaEvravelUpdate.exe";
         }
 
         [Fact]
