@@ -217,6 +217,7 @@ namespace MediaEvravelStart
             catch (Exception exp)
             {
                 iFileSize = 0;
+                User_Download_ErrStr = exp.Message;
             }
             return iFileSize;
 

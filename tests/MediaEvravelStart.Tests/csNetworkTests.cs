@@ -55,8 +55,9 @@ namespace MediaEvravelStart.Tests
         }
 
         [Fact]
-        public void Download_ReportsAFailure_WhenTheConnectionDrops()
+        public void Download_ReportsAFailure_WhenTheFileIsMissingOrTheConnectionDrops()
         {
+            Assert.False(csNetwork.download(oServer.sUrl + "/MediaEvravel/Update/Missing.exe", sTarget, null, null));
             Assert.False(csNetwork.download(ServeDroppingConnections(2), sTarget, null, null));
             Assert.NotEqual("", csNetwork.User_Download_ErrStr);
         }
