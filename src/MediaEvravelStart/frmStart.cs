@@ -100,12 +100,16 @@ namespace MediaEvravelStart
                     string sUpdate = csInfo.DownPath + "\\MediaEvravelUpdate.exe";
                     lblInfo.Text = csFunctions.FormatFileSize(csNetwork.Get_URL_Size(sURL));
                     lblInfo.Refresh();
-                    csNetwork.download(sURL, sUpdate, picProgress, picTotalProgress);
-                    csLog.writeLog(1, "Download", sURL + " -> " + sUpdate);
+                    bool bDownload = csNetwork.download(sURL, sUpdate, picProgress, picTotalProgress);
+                    csLog.writeLog(1, "Download", sURL + " -> " + sUpdate + " : " + bDownload + " " + csNetwork.User_Download_ErrStr);
 
-                    bool bRun = new csProcess().Run_ShellWait(sUpdate, "", true, ProcessWindowStyle.Normal);
+                    // The new date is recorded only for an update that was downloaded and run.
+                    bool bRun = bDownload && new csProcess().Run_ShellWait(sUpdate, "", true, ProcessWindowStyle.Normal);
                     csLog.writeLog(1, "Run", sUpdate + " : " + bRun);
-                    csINI.SET_INI("userinfo", "filedate", csINI.get_DateIni("dateinfo", "filedate", sDateFile));
+                    if (bRun)
+                    {
+                        csINI.SET_INI("userinfo", "filedate", csINI.get_DateIni("dateinfo", "filedate", sDateFile));
+                    }
                 }
             }
 
