@@ -113,9 +113,10 @@ namespace MediaEvravelStart
 
                     if (loginWindowKey != null)
                     {
-                        // The first two characters of the logged-on name are dropped before
-                        // comparing it with Environment.UserName.
-                        OwnerofSessionId = loginWindowKey.GetValue("LoggedOnUsername").ToString().Substring(2); ;
+                        // The domain of the logged-on name, up to its last backslash, is dropped
+                        // before comparing it with Environment.UserName.
+                        string sLoggedOnUsername = loginWindowKey.GetValue("LoggedOnUsername").ToString();
+                        OwnerofSessionId = sLoggedOnUsername.Substring(sLoggedOnUsername.LastIndexOf('\\') + 1);
                     }
                 }
                 catch (Exception ex)
