@@ -90,6 +90,7 @@ namespace MediaEvravelStart
             HttpWebRequest HttpReq;
 			HttpWebResponse HttpRes=null;
 			Stream ReadStream = Stream.Null;
+            FileStream fs = null;
             double nDownloadSize =0;
             double iFileSize;
 
@@ -134,7 +135,7 @@ namespace MediaEvravelStart
                         goto lbl_Leave;
                     }
                     ReadStream = HttpRes.GetResponseStream();
-                    FileStream fs = new FileStream(sTarget, FileMode.Open);
+                    fs = new FileStream(sTarget, FileMode.Open);
 
                     fs.Seek(start, SeekOrigin.Begin);
 
@@ -197,6 +198,8 @@ namespace MediaEvravelStart
                 User_Download_ErrStr = exps.Message;
             }
             lbl_Leave:
+			if (fs != null)
+				fs.Close();
 			ReadStream.Close();
 			if (HttpRes != null)
 				HttpRes.Close();

@@ -55,11 +55,13 @@ namespace MediaEvravelStart.Tests
         }
 
         [Fact]
-        public void Download_ReportsAFailure_WhenTheFileIsMissingOrTheConnectionDrops()
+        public void Download_ReportsAFailureAndClosesTheFile_WhenTheFileIsMissingOrTheConnectionDrops()
         {
             Assert.False(csNetwork.download(oServer.sUrl + "/MediaEvravel/Update/Missing.exe", sTarget, null, null));
             Assert.False(csNetwork.download(ServeDroppingConnections(2), sTarget, null, null));
             Assert.NotEqual("", csNetwork.User_Download_ErrStr);
+            // The partly written file is closed again: nothing else holds it open.
+            File.Open(sTarget, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
         }
 
         /// <summary>
