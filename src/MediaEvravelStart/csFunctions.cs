@@ -195,7 +195,7 @@ namespace MediaEvravelStart
                         }
                     }
 
-                    for (int idx = 0; idx < ver_Src.Length; idx++)
+                    for (int idx = 0; idx < ssrc.Length; idx++)
                     {
                         string str = ssrc[idx];
                         string str1 = stag[idx];
@@ -269,8 +269,8 @@ namespace MediaEvravelStart
 
             if (sStr1.Trim().Length == sStr2.Trim().Length)
             {
-                char[] src = sStr1.ToCharArray();
-                char[] tar = sStr2.ToCharArray();
+                char[] src = sStr1.Trim().ToCharArray();
+                char[] tar = sStr2.Trim().ToCharArray();
 
                 for (int ixs = 0; ixs < src.Length; ixs++)
                 {
