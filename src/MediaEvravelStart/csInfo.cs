@@ -117,6 +117,7 @@ namespace MediaEvravelStart
                         // before comparing it with Environment.UserName.
                         string sLoggedOnUsername = loginWindowKey.GetValue("LoggedOnUsername").ToString();
                         OwnerofSessionId = sLoggedOnUsername.Substring(sLoggedOnUsername.LastIndexOf('\\') + 1);
+                        loginWindowKey.Close();
                     }
                 }
                 catch (Exception ex)
