@@ -189,14 +189,15 @@ namespace MediaEvravelStart
           // After a successful SetWindowRgn the system owns the region, so CurRgn must not be
           // deleted afterwards.
           SetWindowRgn(frmName.Handle.ToInt32(), CurRgn, true);
+          script.Dispose();
 
         }
 
         public void g_TransparentWinodow(Form formName, int x, int y, float sgValue)
         {
 
-            formName.Top = x;
-            formName.Left = y;
+            formName.Left = x;
+            formName.Top = y;
             // Form.Opacity runs from 0.0 to 1.0.
             formName.Opacity = sgValue;
         }
