@@ -78,10 +78,9 @@ namespace MediaEvravelStart
                             Application.DoEvents();
                         }
                     }
+                    b_Result = true;
                 }
-                // Also reached when the file does not exist, so true only means nothing threw, not
-                // that a program was started.
-                b_Result = true;
+                poTmp.Close();
             }
             catch (System.Exception)
             {
@@ -175,7 +174,9 @@ namespace MediaEvravelStart
                         // icacls is not waited for, so the rights may not be in place yet when
                         // this method returns.
                         pAcl.Start();
+                        pAcl.Close();
                     }
+                    pp.Close();
                 }
             }
             catch (Exception)
