@@ -153,9 +153,9 @@ namespace MediaEvravelStart
         /// Returns 1, 0 or -1 for source newer, equal or older. Missing parts count as 0, so "1.2"
         /// equals "1.2.0".
         /// </summary>
-        public static int VerStirng_Check(string ver_Src, string ver_Tar)
+        public static int VerString_Check(string ver_Src, string ver_Tar)
         {
-            int return_Verison = 0;
+            int return_Version = 0;
             string[] ssrc, stag;
 
             string[] Format_Str_Src;
@@ -210,25 +210,25 @@ namespace MediaEvravelStart
                         if (CHK_isNumber(str) && CHK_isNumber(str1))
                         {
                             if (Convert.ToDouble(str) == Convert.ToDouble(str1))
-                                return_Verison = 0;
+                                return_Version = 0;
                             else if (Convert.ToDouble(str) > Convert.ToDouble(str1))
                             {
-                                return_Verison = 1;
+                                return_Version = 1;
                                 break;
                             }
                             else
                             {
-                                return_Verison = -1;
+                                return_Version = -1;
                                 break;
                             }
                         }
                         else
                         {
                             if (str == str1)
-                                return_Verison = 0;
+                                return_Version = 0;
                             else
                             {
-                                return_Verison = CMP_String(str, str1);
+                                return_Version = CMP_String(str, str1);
                                 break;
                             }
                         }
@@ -241,7 +241,7 @@ namespace MediaEvravelStart
             { }
 
             // When an exception is swallowed, the result of the last compared part is returned.
-            return return_Verison;
+            return return_Version;
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace MediaEvravelStart
     /// </summary>
     public class csInfo
     {
-        #region Private Memeber Values
+        #region Private Member Values
 
         private static string os = string.Empty;
         private static string userLang = string.Empty;
@@ -176,7 +176,7 @@ namespace MediaEvravelStart
         #endregion
 
 
-        #region Public Porperties
+        #region Public Properties
 
         public static string AppPath 
         { 

@@ -38,7 +38,7 @@ namespace MediaEvravelStart
         #endregion
 
 
-        #region { Trans Form Widnow - Winapi }
+        #region { Trans Form Window - Winapi }
 
         [DllImport("user32", EntryPoint = "SetWindowLongA", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
 		private static extern int SetWindowLong(int hwnd, int nIndex, int dwNewLong);
@@ -79,7 +79,7 @@ namespace MediaEvravelStart
         #endregion
 
 
-        #region { Trans Form Widnow - RGN Option }
+        #region { Trans Form Window - RGN Option }
 
         /// <summary>
         /// Only the four corner blocks are scanned. Pixels matching trans_Color on R, G and B, with
@@ -193,7 +193,7 @@ namespace MediaEvravelStart
 
         }
 
-        public void g_TransparentWinodow(Form formName, int x, int y, float sgValue)
+        public void g_TransparentWindow(Form formName, int x, int y, float sgValue)
         {
 
             formName.Left = x;

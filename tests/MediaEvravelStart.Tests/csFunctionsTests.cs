@@ -19,12 +19,12 @@ namespace MediaEvravelStart.Tests
         }
 
         [Fact]
-        public void VerStirng_Check_ComparesNumericPartsByValueAndPadsTheShorter()
+        public void VerString_Check_ComparesNumericPartsByValueAndPadsTheShorter()
         {
-            Assert.Equal(1, csFunctions.VerStirng_Check("1.10", "1.9"));
-            Assert.Equal(0, csFunctions.VerStirng_Check("1.2", "1.2.0"));
-            Assert.Equal(-1, csFunctions.VerStirng_Check("1.2", "1.2.1"));
-            Assert.Equal(1, csFunctions.VerStirng_Check("1.b", "1.a"));
+            Assert.Equal(1, csFunctions.VerString_Check("1.10", "1.9"));
+            Assert.Equal(0, csFunctions.VerString_Check("1.2", "1.2.0"));
+            Assert.Equal(-1, csFunctions.VerString_Check("1.2", "1.2.1"));
+            Assert.Equal(1, csFunctions.VerString_Check("1.b", "1.a"));
         }
 
         [Fact]
