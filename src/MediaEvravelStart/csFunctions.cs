@@ -185,12 +185,12 @@ namespace MediaEvravelStart
 
                         if (Format_Str_Src.Length > Format_Str_Tar.Length)
                         {
-                            for (int ivh = Format_Str_Src.Length - Format_Str_Tar.Length, i = 0; i < ivh; i++)
+                            for (int iMissing = Format_Str_Src.Length - Format_Str_Tar.Length, i = 0; i < iMissing; i++)
                                 ver_Tar += ".0";
                         }
                         else
                         {
-                            for (int ivl = Format_Str_Tar.Length - Format_Str_Src.Length, i = 0; i < ivl; i++)
+                            for (int iMissing = Format_Str_Tar.Length - Format_Str_Src.Length, i = 0; i < iMissing; i++)
                                 ver_Src += ".0";
                         }
                     }

@@ -30,14 +30,14 @@ namespace MediaEvravelStart
 
             //값 가져오기
             i = csINI.GetPrivateProfileString(sKey, sValue, "", sb, 128, sFilePath);
-            string date2 = sb.ToString().Substring(0, i);
+            string sDate = sb.ToString().Substring(0, i);
 
-            if(date2 != "" && date2 != "0")
-                return date2;
+            if(sDate != "" && sDate != "0")
+                return sDate;
 
             if (sFilePath.Contains("filedate_temp.ini"))
             {
-                if (date2 == "" || date2 == "0")
+                if (sDate == "" || sDate == "0")
                 {
                     bool bResult = false;
                     string sTemp;
@@ -86,20 +86,20 @@ namespace MediaEvravelStart
 		/// </summary>
 		public static bool SET_INI(string sSection, string sKey, string sValue)
 		{
-            bool iResult = false;
+            bool bResult = false;
 
             try
             {
-                iResult = csINI.WritePrivateProfileString(sSection, sKey, sValue, csInfo.DataPath + "\\MediaEvraVelInstall.ini");
+                bResult = csINI.WritePrivateProfileString(sSection, sKey, sValue, csInfo.DataPath + "\\MediaEvraVelInstall.ini");
 
                 csProcess csP = new csProcess();
                 csP.executeFileRightChange(csInfo.DataPath + "\\MediaEvraVelInstall.ini");
             }
             catch (Exception exp)
             {
-                iResult = false;
+                bResult = false;
             }
-            return iResult;
+            return bResult;
 		}
 	}
 }

@@ -89,7 +89,7 @@ namespace MediaEvravelStart
         public void Trans_FormW(Form frmName, Color trans_Color, int wiSize, int heSize)
         {
             int x = 0,y = 0;
-            Bitmap script = new Bitmap(frmName.BackgroundImage);
+            Bitmap bmpBackground = new Bitmap(frmName.BackgroundImage);
 
             CurRgn = CreateRectRgn(0, 0, wiSize, heSize);
 
@@ -98,7 +98,7 @@ namespace MediaEvravelStart
             {
                 while (x <= 6)
                 {
-                    Color clr = script.GetPixel(x, y);
+                    Color clr = bmpBackground.GetPixel(x, y);
                     if (clr.R == trans_Color.R & clr.G == trans_Color.G & clr.B == trans_Color.B)
                     {
                         TempRgn = CreateRectRgn(x, y, x + 1, y + 1);
@@ -124,7 +124,7 @@ namespace MediaEvravelStart
             {
                 while (x <= 6)
                 {
-                    Color clr = script.GetPixel(x, y);
+                    Color clr = bmpBackground.GetPixel(x, y);
                     if (clr.R == trans_Color.R & clr.G == trans_Color.G & clr.B == trans_Color.B)
                     {
                         TempRgn = CreateRectRgn(x, y, x + 1, y + 1);
@@ -147,7 +147,7 @@ namespace MediaEvravelStart
             {
                 while (x < wiSize)
                 {
-                    Color clr = script.GetPixel(x, y);
+                    Color clr = bmpBackground.GetPixel(x, y);
                     if (clr.R == trans_Color.R & clr.G == trans_Color.G & clr.B == trans_Color.B)
                     {
                         TempRgn = CreateRectRgn(x, y, x + 1, y + 1);
@@ -170,7 +170,7 @@ namespace MediaEvravelStart
             {
                 while (x < wiSize)
                 {
-                    Color clr = script.GetPixel(x, y);
+                    Color clr = bmpBackground.GetPixel(x, y);
                     if (clr.R == trans_Color.R & clr.G == trans_Color.G & clr.B == trans_Color.B)
                     {
                         TempRgn = CreateRectRgn(x, y, x + 1, y + 1);
@@ -189,7 +189,7 @@ namespace MediaEvravelStart
           // After a successful SetWindowRgn the system owns the region, so CurRgn must not be
           // deleted afterwards.
           SetWindowRgn(frmName.Handle.ToInt32(), CurRgn, true);
-          script.Dispose();
+          bmpBackground.Dispose();
 
         }
 

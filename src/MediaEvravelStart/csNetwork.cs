@@ -64,25 +64,25 @@ namespace MediaEvravelStart
 
         private static void backWorker_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
-            bool iPingOk = false;
+            bool bPingOk = false;
 
             try 
             {
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(e.Argument.ToString());
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();                
                 if (response.StatusCode == HttpStatusCode.OK)
-                    iPingOk = true;               
+                    bPingOk = true;               
                 else
-                    iPingOk = false;               
+                    bPingOk = false;               
                 response.Close();
 
             }
             catch(Exception exp)
             {
-                iPingOk = false;
+                bPingOk = false;
             }
 
-            csInfo.ConnectServer = iPingOk;
+            csInfo.ConnectServer = bPingOk;
         }
 
 		public static bool download(string sURL, string sTarget, PictureBox picProgress, PictureBox picTotalProgress)
