@@ -32,7 +32,6 @@ namespace MediaEvravelLog
                 string sLog;
 
                 string[] dirs ;
-                string strLogName;
 
                 if (iType == 0)
                 {
@@ -45,15 +44,13 @@ namespace MediaEvravelLog
 
                 sLog = csGlobalProperty.LogPath + "\\EvravelLog_" + sLog + "_" + System.DateTime.Now.ToString("yyMMdd") + "_" + System.DateTime.Now.ToString("HHmmss") + ".XML";
 
-                strLogName = sLog;
-
                 if (iType == 0)
                 {
-                    csGlobalProperty.StartLogFileName = strLogName;
+                    csGlobalProperty.StartLogFileName = sLog;
                 }
                 else
                 {
-                    csGlobalProperty.UpdateLogFileName = strLogName;
+                    csGlobalProperty.UpdateLogFileName = sLog;
                 }
                 sPath = System.IO.Path.GetDirectoryName(sLog);
                 int i = 0;

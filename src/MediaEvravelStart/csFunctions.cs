@@ -158,9 +158,6 @@ namespace MediaEvravelStart
             int return_Version = 0;
             string[] ssrc, stag;
 
-            string[] Format_Str_Src;
-            string[] Format_Str_Tar;
-
             try
             {
                 try
@@ -177,20 +174,17 @@ namespace MediaEvravelStart
                         ssrc = ver_Src.Split(new char[] { '.' });
                         stag = ver_Tar.Split(new char[] { '.' });
 
-                        Format_Str_Src = ver_Src.Split(new char[] { '.' });
-                        Format_Str_Tar = ver_Tar.Split(new char[] { '.' });
-
-                        if (Format_Str_Src.Length == Format_Str_Tar.Length)
+                        if (ssrc.Length == stag.Length)
                             break;
 
-                        if (Format_Str_Src.Length > Format_Str_Tar.Length)
+                        if (ssrc.Length > stag.Length)
                         {
-                            for (int iMissing = Format_Str_Src.Length - Format_Str_Tar.Length, i = 0; i < iMissing; i++)
+                            for (int iMissing = ssrc.Length - stag.Length, i = 0; i < iMissing; i++)
                                 ver_Tar += ".0";
                         }
                         else
                         {
-                            for (int iMissing = Format_Str_Tar.Length - Format_Str_Src.Length, i = 0; i < iMissing; i++)
+                            for (int iMissing = stag.Length - ssrc.Length, i = 0; i < iMissing; i++)
                                 ver_Src += ".0";
                         }
                     }

@@ -48,7 +48,6 @@ namespace MediaEvravelStart
             get
             {
                 string strFilePath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"SELSALIO Software\SELSALIO Media EvraVel");
-                string str = "";
                 string tempFilename = strFilePath + @"\OptionProperties.xml";
                 XmlDocument xmlDoc = new XmlDocument();
                 // With no resolver, external entities and DTDs are not fetched while the file
@@ -59,12 +58,10 @@ namespace MediaEvravelStart
                     if (File.Exists(tempFilename))
                     {
                         xmlDoc.Load(tempFilename);
-                        XmlElement root = xmlDoc.DocumentElement;
                         XmlNode temp = xmlDoc.SelectSingleNode("//root/Option/Sound");
                         if (temp != null)
                         {
-                            str = temp.InnerText;
-                            return bool.Parse(str);
+                            return bool.Parse(temp.InnerText);
                         }
                     }
                 }
@@ -353,15 +350,11 @@ namespace MediaEvravelStart
         #endregion
 
         /// <summary>
-        /// Returns the horizontal DPI itself, for example 96, not a ratio. DpiY is read but not
-        /// used.
+        /// Returns the horizontal DPI itself, for example 96, not a ratio.
         /// </summary>
         public static float CalculateScaleFactor(System.Drawing.Graphics gp)
         {
-            float CurrentDpiX = float.NaN;
-            CurrentDpiX = gp.DpiX;
-            float CurrentDpiY = gp.DpiY;
-            return CurrentDpiX;
+            return gp.DpiX;
         }
     }
 }

@@ -127,7 +127,7 @@ namespace MediaEvravelStart
                 if (iFileSize > nDownloadSize)
                 {
                     HttpReq = (HttpWebRequest)WebRequest.Create(sURL);
-                    HttpReq.AddRange((int)start);
+                    HttpReq.AddRange(start);
                     HttpRes = (HttpWebResponse)HttpReq.GetResponse();
 
                     if (iSelectButton == -1)
@@ -139,8 +139,6 @@ namespace MediaEvravelStart
 
                     fs.Seek(start, SeekOrigin.Begin);
 
-                    int totalLength = (int)HttpRes.ContentLength;
-
                     if (iSelectButton == -1)
                     {
                         fs.Close();
@@ -148,7 +146,6 @@ namespace MediaEvravelStart
                     }
                     while (true)
                     {
-                        readed = 0;
                         byte[] temp = new byte[7168];
 
                         readed = ReadStream.Read(temp, 0, 7168);

@@ -122,7 +122,7 @@ namespace MediaEvravelStart
                 int extendedStyle;
                 foreach (Process oTmp in asTopMostProcessList)
                 {
-                    if (oTmp.MainWindowHandle != (System.IntPtr)0)
+                    if (oTmp.MainWindowHandle != IntPtr.Zero)
                     {
                         extendedStyle = GetWindowLong(oTmp.MainWindowHandle, GWL_EXSTYLE);
                         SetWindowLong(oTmp.MainWindowHandle, GWL_EXSTYLE, extendedStyle);

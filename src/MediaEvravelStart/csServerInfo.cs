@@ -111,7 +111,7 @@ namespace MediaEvravelStart
                 strMsg = "V";
                 for (n = 1; n < sPlainText.Length + 1; n++)
                 {
-                    strMsg = strMsg + index[n].ToString();
+                    strMsg = strMsg + index[n];
                 }
 
                 //빈자리 X로 채움
@@ -149,7 +149,7 @@ namespace MediaEvravelStart
             
             for (int n = 0; n < 255; n++)
             {
-                if (Microsoft.VisualBasic.Conversion.Hex(n).ToString() == sHex)
+                if (Microsoft.VisualBasic.Conversion.Hex(n) == sHex)
                 {
                     iNum = n;
                     break;
