@@ -148,11 +148,11 @@ namespace MediaEvravelStart
                     {
                         byte[] temp = new byte[7168];
 
-                        readed = ReadStream.Read(temp, 0, 7168);
+                        readed = ReadStream.Read(temp, OFFSET, 7168);
 
                         if (readed > 0)
                         {
-                            fs.Write(temp, 0, readed);
+                            fs.Write(temp, OFFSET, readed);
                             nDownloadSize += readed;
                             fs.Flush();
                         }
