@@ -166,11 +166,6 @@ namespace MediaEvravelStart
                     // then splits both again.
                     while (true)
                     {
-                        if (ver_Src == "0")
-                            ver_Src = "0";
-                        if (ver_Tar == "0")
-                            ver_Tar = "0";
-
                         ssrc = ver_Src.Split(new char[] { '.' });
                         stag = ver_Tar.Split(new char[] { '.' });
 
